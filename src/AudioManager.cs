@@ -49,9 +49,9 @@ public class AudioManager : MonoBehaviour
 		var setting = _library[sound];
 		var index = 0;
 
-		// Sets the randomizer's upper bound to the clip count before drawing, so with 3 clips it
-		// picks from 0..2 (assuming the max is exclusive); with a single clip, index stays 0.
-		if ((_indexRandomizer.max = setting.Clips.Length) > 1) {
+		// Sets the randomizer's upper bound to the last clip index before drawing, so with 3 clips it
+		// picks from 0..2 (the max is inclusive); with a single clip, index stays 0.
+		if ((_indexRandomizer.max = setting.Clips.Length - 1) > 0) {
 			if (setting.IsRandom) {
 				// Redraws until the index differs from the last one, so the same clip never plays
 				// twice in a row; this needs at least two clips or it would not end.
