@@ -255,11 +255,12 @@ namespace UnityEngine
             _contacts.Clear();
         }
 
-        /// <summary>Destroys everything and starts the clocks anew.</summary>
+        /// <summary>Destroys everything, forgets the loaded assets and starts the clocks anew.</summary>
         public static void Reset()
         {
             foreach (var go in Objects.Where(o => o && !o.transform._parent).ToList()) DestroyNow(go);
             Objects.Clear(); Components.Clear(); Coroutines.Clear(); Invokes.Clear(); Destroys.Clear(); _contacts.Clear();
+            Resources.Clear();
             Time.time = Time.unscaledTime = _fixedTime = 0;
             Time.timeScale = 1;
             FrameCount = 0;
