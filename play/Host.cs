@@ -104,7 +104,7 @@ public class Host
         var dots = Object.FindObjectOfType<Progress>().GetComponentsInChildren<ProgressDot>().Select(d => d.IsReached ? '*' : 'o');
         var skip = SkipGalaxiesButton.Ref;
         var sounds = HApi.Utils.TakeSoundsPlayed();
-        return $"score {HApi.Gameplay.CurrentScore} best {HApi.Gameplay.GetBestScore()}" +
+        return $"score {HApi.Gameplay.CurrentScore} best {HApi.Gameplay.GetBestScore()} games {HApi.Utils.GetGamesPlayedCount()}" +
                $" | combo {(combo.crossFadeAlpha > 0 ? combo.text : "-")}" +
                $" | shield {Object.FindObjectOfType<ShieldUI>().GetComponent<Text>().text}" +
                $" | galaxy {slot.GalaxyNumber} planet {slot.PlanetIndex}" +

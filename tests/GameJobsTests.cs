@@ -180,6 +180,17 @@ public class GameJobsTests : GameTest
     }
 
     [Fact]
+    public void TheFirstTapStartsTheRunAndHidesTheSkipButton()
+    {
+        Load(SkipEligible);
+        Host.Run("tap");
+        Assert.True(Game.IsGameStarted);
+        Assert.False(Game.IsSkippingLevels);
+        Assert.Equal(4, HApi.Utils.GetGamesPlayedCount());
+        Assert.False(SkipGalaxiesButton.Ref.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void AFailedAdShowsAdFailedAndKeepsNormalSpeed()
     {
         Load(SkipEligible, rewardAd: "fail");
