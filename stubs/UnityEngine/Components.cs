@@ -127,7 +127,6 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public AnimationClip clip;
         public float normalizedTime;
         public WrapMode wrapMode;
     }
@@ -140,7 +139,7 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
         public AnimationState this[string name] => _states.TryGetValue(name, out var s) ? s
-            : clip && clip.name == name ? _states[name] = new AnimationState { clip = clip, wrapMode = clip.wrapMode } : null;
+            : clip && clip.name == name ? _states[name] = new AnimationState { wrapMode = clip.wrapMode } : null;
 
         public bool Play() => isPlaying = clip;
         public void Stop() => isPlaying = false;

@@ -159,8 +159,6 @@ namespace UnityEngine
         internal readonly List<Transform> _children = new List<Transform>();
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
         public Quaternion rotation { get => _rotation; set => _rotation = value; }

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
         public void Invoke() { foreach (var call in _listeners.ToArray()) call(); }
     }
 }
