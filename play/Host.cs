@@ -73,7 +73,7 @@ public class Host
                 HApi.Gameplay.Pause(command == "pause");
                 break;
             case "continue":
-                if (!HApi.Gameplay.Continue()) return "error: continue is offered only after a loss";
+                if (!GameController.Ref.IsLost || !HApi.Gameplay.Continue()) return "error: continue is offered only after a loss";
                 break;
             case "skip":
                 var button = SkipGalaxiesButton.Ref;
