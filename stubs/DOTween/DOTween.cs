@@ -28,13 +28,19 @@ namespace DG.Tweening
         /// <summary>Puts the tween at a time of one loop: 0 is its start, duration its end.</summary>
         internal abstract void Goto(float time);
 
+        /// <summary>Puts the tween at a time since its start, loops included: yoyo loops run backward.</summary>
+        internal void GotoElapsed(float time)
+        {
+            elapsed = time;
+            var loop = duration > 0 ? Math.Min((int)(elapsed / duration), loops < 0 ? int.MaxValue : loops - 1) : 0;
+            var inLoop = duration > 0 ? elapsed - loop * duration : 0;
+            Goto(loopType == LoopType.Yoyo && loop % 2 == 1 ? duration - inLoop : inLoop);
+        }
+
         /// <summary>Moves on by the time passed; true once it has completed.</summary>
         internal bool Advance(float delta)
         {
-            elapsed = Math.Min(elapsed + delta, FullDuration);
-            var loop = duration > 0 ? Math.Min((int)(elapsed / duration), loops < 0 ? int.MaxValue : loops - 1) : 0;
-            var time = duration > 0 ? elapsed - loop * duration : 0;
-            Goto(loopType == LoopType.Yoyo && loop % 2 == 1 ? duration - time : time);
+            GotoElapsed(Math.Min(elapsed + delta, FullDuration));
             if (elapsed < FullDuration) return false;
             onComplete?.Invoke();
             return true;
@@ -90,13 +96,7 @@ namespace DG.Tweening
         {
             foreach (var (tween, at) in _children)
                 if (time >= at || tween.started)
-                {
-                    var local = Mathf.Clamp(time - at, 0, tween.FullDuration);
-                    tween.elapsed = local;
-                    var loop = tween.duration > 0 ? Math.Min((int)(local / tween.duration), tween.loops < 0 ? int.MaxValue : tween.loops - 1) : 0;
-                    var inLoop = local - loop * tween.duration;
-                    tween.Goto(tween.loopType == LoopType.Yoyo && loop % 2 == 1 ? tween.duration - inLoop : inLoop);
-                }
+                    tween.GotoElapsed(Mathf.Clamp(time - at, 0, tween.FullDuration));
         }
     }
 
