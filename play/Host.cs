@@ -90,9 +90,9 @@ public class Host
         return Status();
     }
 
-    public string Status() => IsGame ? GameStatus() : string.Join(" | ", new[] { "cubeA", "cubeB", "target" }
-        .Select(name => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name))
-        .Where(t => t).Select(t => $"{t.name} pos {t.position} rot {t.eulerAngles} scale {t.localScale}"));
+    public string Status() => IsGame ? GameStatus() : string.Join(" | ", Object.FindObjectsOfType<Transform>()
+        .Where(t => t.name == "cubeA" || t.name == "cubeB" || t.name == "target")
+        .Select(t => $"{t.name} pos {t.position} rot {t.eulerAngles} scale {t.localScale}"));
 
     private static string Texts(Component parent) => string.Join(", ", parent.GetComponentsInChildren<Text>().Select(t => t.text.Replace("\n", " ")));
 
