@@ -153,6 +153,9 @@ public class GameJobsTests : GameTest
     public void ScoringPastTheBestOrTheAverageShowsItsPopup(string savedPrefs, string popup)
     {
         Load(savedPrefs);
+        SafeJump(1.2f);
+        Assert.Equal(1, HApi.Gameplay.CurrentScore);
+        Assert.DoesNotContain(popup, Popups());
         SafeJump();
         Assert.Equal(2, HApi.Gameplay.CurrentScore);
         Assert.Contains(popup, Popups());
@@ -188,6 +191,10 @@ public class GameJobsTests : GameTest
         Assert.False(Game.IsSkippingLevels);
         Assert.Equal(4, HApi.Utils.GetGamesPlayedCount());
         Assert.False(SkipGalaxiesButton.Ref.gameObject.activeSelf);
+        Host.Wait(0.5f);
+        Assert.Equal(1, Player.ComboCount);
+        Assert.Equal(1, HApi.Gameplay.CurrentScore);
+        Assert.Equal(1, Map.CurrentSlot.PlanetIndex);
     }
 
     [Fact]
