@@ -15,6 +15,7 @@ using Object = UnityEngine.Object;
 public class Host
 {
     public const string Commands = "tap, wait SECONDS, pause, resume, continue, skip, dev NAME, restart, quit";
+    public const string SampleCommands = "wait SECONDS, restart, quit";
     private readonly string _scene;
 
     /// <param name="scene">"game", or one of the tween samples "basics" and "sequences".</param>
@@ -60,7 +61,7 @@ public class Host
             return Status();
         }
         if (!IsGame || argument != null && command != "dev")
-            return $"error: unknown command '{line.Trim()}' (commands: {(IsGame ? Commands : "wait SECONDS, restart, quit")})";
+            return $"error: unknown command '{line.Trim()}' (commands: {(IsGame ? Commands : SampleCommands)})";
         switch (command)
         {
             case "tap":

@@ -15,7 +15,7 @@ public static class Program
             return 2;
         }
         var host = new Host(scene);
-        Console.WriteLine(scene == "game" ? $"commands: {Host.Commands}" : "commands: wait SECONDS, restart, quit");
+        Console.WriteLine(scene == "game" ? $"commands: {Host.Commands}" : $"commands: {Host.SampleCommands}");
         Console.WriteLine(host.Status());
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
