@@ -62,7 +62,8 @@ public class ComboUI : GameBehaviour
             graphic.CrossFadeAlpha(TargetAlpha, _colorSpeed, false);
         }
         // The fill drains as the decay timer grows, showing time left before the combo drops.
-        _progresImage.fillAmount = 1f - Player.Ref.ComboDecayPercent;
+        if (Player.Ref != null)
+            _progresImage.fillAmount = 1f - Player.Ref.ComboDecayPercent;
     }
 
     private void UpdateComboText()

@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour
     private int _gamesPlayed;
 
     private int _currentScore, _bestScore,
-        _planetsFinished, _galaxiesFinished, _scoreGathered;
+        _planetsFinished, _galaxiesFinished, _scoreGathered, _galaxiesBeforeContinue;
 
     // Popup stuff.
     private bool _isBestScoreBeaten;
@@ -254,7 +254,8 @@ public class GameController : MonoBehaviour
     {
         // The lifetime totals already took these counters on the previous loss, so zeroing them
         // keeps the next loss from adding them twice. _currentScore is kept, so popups compare the
-        // whole run.
+        // whole run, and _galaxiesBeforeContinue keeps the run's galaxies for the best galaxy.
+        _galaxiesBeforeContinue += _galaxiesFinished;
         _galaxiesFinished = _planetsFinished = _scoreGathered = 0;
         IsLost = false;
 
@@ -329,7 +330,7 @@ public class GameController : MonoBehaviour
 
         // Update lifetime galaxies
         _saveGame.LifetimeBestGalaxy =
-            Mathf.Max(_saveGame.LifetimeBestGalaxy, _galaxiesFinished);
+            Mathf.Max(_saveGame.LifetimeBestGalaxy, _galaxiesBeforeContinue + _galaxiesFinished);
 
         // Invoke before HApi to avoid eceptions
         GameLost();

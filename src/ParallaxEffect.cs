@@ -33,20 +33,20 @@ public class ParallaxEffect : MonoBehaviour
         // The three tiles stack vertically at 0, H and 2H.
         _backgrounds[1].transform.Translate(new Vector3(0, _worldHeight, 0));
         _backgrounds[2].transform.Translate(new Vector3(0, _worldHeight * 2, 0));
+        _lastCameraPosition = transform.position;
     }
 
     private void Update ()
     {
-        // The reversed camera movement since last frame. On the first frame the last position is
-        // zero, so the whole camera position counts as movement.
+        // The reversed camera movement since last frame, or since Awake on the first frame.
         var p = _lastCameraPosition - transform.position;
         foreach (var b in _backgrounds)
         {
             var pos = b.transform.localPosition;
-            // A tile below one view height is raised by two, e.g. with H 10 a tile at -10.1 goes
-            // to 9.9.
+            // A tile below one view height is raised above the others, e.g. with three tiles and
+            // H 10 a tile at -10.1 goes to 19.9.
             if (pos.y < -_worldHeight)
-                b.transform.Translate(0, 2 * _worldHeight, 0);
+                b.transform.Translate(0, _backgrounds.Count * _worldHeight, 0);
             pos = b.transform.localPosition;
             // Tiles are children of this camera. Speed 1 holds them still in world space and speed
             // 0 carries them with the camera.

@@ -271,7 +271,13 @@ public class GameJobsTests : GameTest
         Assert.True(camera.position.y > Map.CurrentSlot.Position.y);
         var parallax = Camera.main.GetComponent<ParallaxEffect>();
         var height = Field<float>(parallax, "_worldHeight");
-        Assert.All(Field<System.Collections.Generic.List<GameObject>>(parallax, "_backgrounds"),
-            b => Assert.InRange(b.transform.localPosition.y, -height - 1, 2 * height));
+        var tiles = Field<System.Collections.Generic.List<GameObject>>(parallax, "_backgrounds");
+        Assert.All(tiles, b => Assert.InRange(b.transform.localPosition.y, -height - 1, 2 * height));
+        // The camera started at z -10 and moves in x and y only, so the tiles keep the depth they were placed at.
+        Assert.All(tiles, b => Assert.Equal(0, b.transform.position.z, 3));
+        // A wrapped tile goes above the others, so the three stay one view height apart.
+        var ys = tiles.Select(b => b.transform.localPosition.y).OrderBy(y => y).ToArray();
+        Assert.Equal(height, ys[1] - ys[0], 3);
+        Assert.Equal(height, ys[2] - ys[1], 3);
     }
 }
